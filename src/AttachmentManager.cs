@@ -15,7 +15,7 @@ public class AttachmentManager : MonoBehaviour {
 	public MusicPlayerApp musicPlayerApp;
 	
 	private Dictionary<string, AbstractAttachment> attachmentsDictionary = new Dictionary<string, AbstractAttachment> ();
-	private Dictionary<string, GalleryEntry> imageAttachmentsDictionary = new Dictionary<string, GalleryEntry> ();
+	private Dictionary<string, LostPhone.GalleryEntry> imageAttachmentsDictionary = new Dictionary<string, LostPhone.GalleryEntry> ();
 	private Dictionary<string, AudioClip> audioAttachmentsDictionary = new Dictionary<string, AudioClip> ();
 	
 	void Awake () {
@@ -28,7 +28,7 @@ public class AttachmentManager : MonoBehaviour {
 			attachmentsDictionary = ES2.LoadDictionary<string, AbstractAttachment> ("save?tag=AttachmentsDictionary");
 	}
 	
-	public void AddAttachment(string identifier, GalleryEntry galleryEntry) {
+	public void AddAttachment(string identifier, LostPhone.GalleryEntry galleryEntry) {
 		if (!attachmentsDictionary.ContainsKey (identifier)) {
 			attachmentsDictionary.Add (identifier, new AbstractAttachment (identifier, "image"));
 		}
@@ -42,7 +42,7 @@ public class AttachmentManager : MonoBehaviour {
 		audioAttachmentsDictionary.Add (identifier, audioClip);
 	}
 	
-	public GalleryEntry GetImageAttachment(string identifier) {
+	public LostPhone.GalleryEntry GetImageAttachment(string identifier) {
 		return imageAttachmentsDictionary [identifier];
 	}
 	

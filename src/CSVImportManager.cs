@@ -37,7 +37,7 @@ public class CSVImportManager : MonoBehaviour
     public List<Contact> contactsData = new List<Contact>();
     public List<CalendarEntry> calendarData = new List<CalendarEntry>();
     public List<WeatherEntry> weatherData = new List<WeatherEntry>();
-    public List<GalleryEntry> galleryData = new List<GalleryEntry>();
+    public List<LostPhone.GalleryEntry> galleryData = new List<LostPhone.GalleryEntry>();
 
     public List<LovbirdsProfile> lovbirdsProfilesData = new List<LovbirdsProfile>();
     public List<LovbirdsContact> lovbirdsContactsDataBuffer = new List<LovbirdsContact>();
@@ -164,7 +164,7 @@ public class CSVImportManager : MonoBehaviour
         weatherData.Add(new WeatherEntry(icon, temperature, city, dayText));
     }
 
-    public List<GalleryEntry> ParseGallery()
+    public List<LostPhone.GalleryEntry> ParseGallery()
     {
         fgCSVReader.LoadFromString(galleryFile.text, new fgCSVReader.ReadLineDelegate(ReadLineGallery));
         return galleryData;
@@ -177,7 +177,7 @@ public class CSVImportManager : MonoBehaviour
         DateTime dateTaken = fieldsToDateTime(line[1], line[2]);
         bool isLocked = line[3] == "1";
 
-        galleryData.Add(new GalleryEntry(imageIdentifier, dateTaken, isLocked));
+        galleryData.Add(new LostPhone.GalleryEntry(imageIdentifier, dateTaken, isLocked));
     }
 
 

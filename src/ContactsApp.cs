@@ -66,7 +66,7 @@ public class ContactsApp : AbstractApp {
 
     private void OpenMessages(Contact contact) {
         messagesApp.Show(contact);
-        FakeOS.Instance.LoadApp("messages", 0f);
+        FakeOS.Instance.LoadApp("messagesfull", 0f);
     }
 
     public void OpenMessagesFromNotification(string contact) {

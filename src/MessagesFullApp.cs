@@ -52,7 +52,7 @@ public class MessagesFullApp : AbstractApp {
             string messageDate = message.dateTime.ToString("dd/MM/yyyy");
             if (messageDate != lastDate) {
                 GameObject separator = separatorPool.Spawn();
-                separator.GetComponentInChildren<Text>().text = "- " + messageDate + " -";
+                separator.GetComponentInChildren<Text>(true).text = "- " + messageDate + " -";
                 Transform spawnedSeparator = separator.transform;
                 spawnedSeparator.SetParent(appContent, false);
                 spawnedSeparator.SetAsLastSibling();

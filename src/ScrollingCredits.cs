@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ScrollingCredits : MonoBehaviour {
+    private static ScrollingCredits _instance;
+    public static ScrollingCredits Instance {
+        get {
+            return _instance;
+        }
+    }
+
+    public GameObject panel;
+    public Transform content;
+    public GameObject backerPrefab;
+
+    private void Awake() {
+        _instance = this;
+    }
+
+    // The panel's AutoScroll (scrollOnStartup) starts scrolling in its Start, when the panel first shows.
+    public void Show() {
+        if (panel.activeSelf) return;
+
+        foreach (string backer in CSVImportManager.Instance.ParseUluleBackers()) {
+            GameObject entry = GameObject.Instantiate(backerPrefab);
+            entry.GetComponent<Text>().text = backer;
+            entry.transform.SetParent(content, false);
+        }
+
+        panel.SetActive(true);
+    }
+}
