@@ -85,8 +85,8 @@ public class CSVImportManager : MonoBehaviour
 
     public List<Contact> ParseMessages()
     {
-        fgCSVReader.LoadFromString(messagesFile.text, new fgCSVReader.ReadLineDelegate(ReadLineMessages));
-        return contactsData;
+        if (contactsData.Count == 0) fgCSVReader.LoadFromString(messagesFile.text, new fgCSVReader.ReadLineDelegate(ReadLineMessages));
+        return new List<Contact>(contactsData);
     }
 
     void ReadLineMessages(int line_index, List<string> line)

@@ -46,6 +46,7 @@ public class MessagesFullApp : AbstractApp {
         // Show each message block
         contactPortrait.sprite = contact.portrait;
         contactName.text = contact.name.getLocalizedText().ToUpper();
+        contact.messages.Sort(Message.SortByDateAscending);
         string lastDate = contact.messages[0].dateTime.ToString("dd/MM/yyyy");
         foreach (Message message in contact.messages) {
             // Add a separator for each new date
