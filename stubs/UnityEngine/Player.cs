@@ -77,10 +77,15 @@ namespace UnityEngine {
 
         static bool Running(Behaviour b) => !b.destroyed && b.awoken && b.enabled && b.go.activeInHierarchy;
 
-        internal static void Frame() {
-            Component[] snap = comps.ToArray();
+        // Start runs at the beginning of a frame, before that frame's Updates and input (e.g. after a scene reload).
+        internal static void Starts(Component[] snap) {
             foreach (Component c in snap)
                 if (c is MonoBehaviour b && !b.started && Running(b)) { b.started = true; Send(b, "Start"); }
+        }
+
+        internal static void Frame() {
+            Component[] snap = comps.ToArray();
+            Starts(snap);
             foreach (Component c in snap)
                 if (c is MonoBehaviour b && b.started && Running(b)) Send(b, "Update");
             double eps = 1e-6;
@@ -224,6 +229,7 @@ namespace UnityEngine {
         }
 
         static GameObject Target(string s) {
+            Engine.Starts(Engine.comps.ToArray());
             if (int.TryParse(s, out int n)) {
                 var list = new List<GameObject>();
                 Print(null, list);
