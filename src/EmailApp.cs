@@ -85,6 +85,7 @@ public class EmailApp : AbstractApp {
             GameObject entry = GameObject.Instantiate(emailEntryPrefab);
             Transform t = entry.transform;
             t.Find("Contact").GetComponent<Text>().text = email.contact.getLocalizedText();
+            t.Find("Subject").GetComponent<Text>().text = email.subject.getLocalizedText();
             t.Find("Date").GetComponent<Text>().text = email.dateTime.ToString("dd/MM/yyyy - hh:mm tt");
 
             string text = email.text.getLocalizedText();

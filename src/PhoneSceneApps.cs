@@ -389,6 +389,7 @@ public static partial class PhoneScene {
         Txt("Date", subject.transform);
         GameObject mail = email.emailEntryPrefab = Prefab("EmailEntry");
         Txt("Contact", mail.transform);
+        Txt("Subject", mail.transform);
         Txt("Date", mail.transform);
         Txt("Text", mail.transform);
         BtnText("Attachment", mail.transform, string.Empty, null);
