@@ -42,6 +42,10 @@ public class DatingMessagesList : AbstractApp {
         }
     }
 
+    public override void OnFocus() {
+        if (currentProfile != null) Show(currentProfile);
+    }
+
     private void OpenMessages(LovbirdsContact contact, bool fromNotifications = false) {
         datingMessageFullApp.Show(contact);
         FakeOS.Instance.LoadApp("datingmessagefull", fromNotifications ? 0f : 1f);
