@@ -105,9 +105,10 @@ public class CalendarApp : AbstractApp {
             if (child.name != "CalendarPopupDate") GameObject.Destroy(child.gameObject);
         }
 
-        entries.Reverse();
+        List<CalendarEntry> oldestFirst = new List<CalendarEntry>(entries);
+        oldestFirst.Reverse();
 
-        foreach (CalendarEntry entry in entries) {
+        foreach (CalendarEntry entry in oldestFirst) {
             GameObject time = GameObject.Instantiate(detailsTimePrefab);
             time.GetComponentInChildren<Text>().text = entry.dateTime.ToString("hh:mm tt");
             time.transform.SetParent(popupContent, false);

@@ -359,9 +359,7 @@ public class MusicPlayerApp : AbstractApp {
 		volumeLevel = level;
 		UpdateAudioSourceVolume();
 		
-		// Saves the effective volume, not the slider level: level 0.8 under a 0.5 multiplier saves
-		// 0.4, which Start then restores as the slider value.
-		ES2.Save(audioSource.volume, "save?tag=MusicPlayerVolume");
+		ES2.Save(volumeLevel, "save?tag=MusicPlayerVolume");
 	}
 
 	public void SetVolumeMultiplier(float multiplier) {
