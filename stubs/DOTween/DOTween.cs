@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace DG.Tweening {
-    public delegate void TweenCallback();
-
     public class Tween {
         float duration;
         float elapsed;
@@ -38,7 +36,7 @@ namespace DG.Tweening {
             return this;
         }
 
-        public Sequence AppendCallback(TweenCallback callback) {
+        public Sequence AppendCallback(Action callback) {
             steps.Add(new Tween(0f, () => p => callback()));
             return this;
         }

@@ -50,14 +50,7 @@ public static class ES2 {
     }
 
     public static void Delete(string path) {
-        string file = File(path, out string tag);
-        if (tag == null) {
-            System.IO.File.Delete(file);
-        } else if (System.IO.File.Exists(file)) {
-            JsonObject root = Read(file);
-            root.Remove(tag);
-            System.IO.File.WriteAllText(file, root.ToJsonString());
-        }
+        System.IO.File.Delete(File(path, out _));
     }
 
     // Sprites and clips are not saved: the scripts link them again after loading.

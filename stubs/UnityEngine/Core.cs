@@ -13,7 +13,6 @@ namespace UnityEngine {
         public virtual string name { get => _name; set => _name = value; }
 
         internal static bool Alive(Object o) => !(o is null) && !o.destroyed;
-        public static implicit operator bool(Object o) => Alive(o);
         public static bool operator ==(Object a, Object b) {
             if (ReferenceEquals(a, b)) return true;
             if (b is null) return !Alive(a);
@@ -25,19 +24,15 @@ namespace UnityEngine {
         public override int GetHashCode() => base.GetHashCode();
 
         public static void Destroy(Object o) { if (Alive(o)) Engine.doomed.Add(o); }
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-        public static Object Instantiate(Object original) {
-            if (original is GameObject || original is Component) {
-                GameObject src = original as GameObject ?? ((Component)original).gameObject;
-                var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                var pairs = new List<(Component, Component)>();
-                GameObject copy = Clone(src, map, pairs);
-                foreach (var (from, to) in pairs) Copier.CopyFields(from, to, map);
-                if (copy.activeSelf) Engine.Wake(copy);
-                return (Object)map[original];
-            }
-            return (Object)original.MemberwiseClone();
+        public static T Instantiate<T>(T original) where T : Object {
+            GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var pairs = new List<(Component, Component)>();
+            GameObject copy = Clone(src, map, pairs);
+            foreach (var (from, to) in pairs) Copier.CopyFields(from, to, map);
+            if (copy.activeSelf) Engine.Wake(copy);
+            return (T)map[original];
         }
 
         static GameObject Clone(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs) {
@@ -69,7 +64,7 @@ namespace UnityEngine {
             var list = new List<FieldInfo>();
             for (Type b = t; b != null && b != typeof(Object) && b != typeof(object); b = b.BaseType)
                 foreach (FieldInfo fi in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((fi.IsPublic || fi.IsDefined(typeof(SerializeField))) && !fi.IsInitOnly && (fi.Attributes & FieldAttributes.NotSerialized) == 0 && Serial(fi.FieldType))
+                    if ((fi.IsPublic || fi.IsDefined(typeof(SerializeField))) && Serial(fi.FieldType))
                         list.Add(fi);
             return cache[t] = list.ToArray();
         }
@@ -122,7 +117,6 @@ namespace UnityEngine {
 
     public sealed class GameObject : Object {
         internal readonly List<Component> comps = new List<Component>();
-        internal bool activeSelf_ = true;
         public string tag = "Untagged";
         public RectTransform transform { get; }
 
@@ -132,14 +126,13 @@ namespace UnityEngine {
             transform = (RectTransform)Attach(typeof(RectTransform));
         }
 
-        public GameObject gameObject => this;
-        public bool activeSelf { get => activeSelf_; internal set => activeSelf_ = value; }
-        public bool activeInHierarchy => activeSelf_ && !destroyed && (transform._parent is null || transform._parent.gameObject.activeInHierarchy);
+        public bool activeSelf { get; internal set; } = true;
+        public bool activeInHierarchy => activeSelf && !destroyed && (transform._parent is null || transform._parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) {
-            if (activeSelf_ == value) return;
+            if (activeSelf == value) return;
             bool was = activeInHierarchy;
-            activeSelf_ = value;
+            activeSelf = value;
             if (!was && activeInHierarchy) Engine.Wake(this);
         }
 
@@ -180,14 +173,6 @@ namespace UnityEngine {
             return default;
         }
 
-        public T GetComponentInParent<T>() {
-            for (Transform t = transform; t != null; t = t._parent) {
-                Component c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default;
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.Where(o => !o.destroyed && o.tag == tag && o.activeInHierarchy).ToArray();
     }
@@ -200,20 +185,27 @@ namespace UnityEngine {
         public RectTransform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+
+        public T GetComponentInParent<T>() {
+            for (Transform t = transform; t != null; t = t._parent) {
+                Component c = t.gameObject.GetComponent(typeof(T));
+                if (c != null) return (T)(object)c;
+            }
+            return default;
+        }
     }
 
     public class Transform : Component, IEnumerable {
         internal Transform _parent;
         internal readonly List<Transform> kids = new List<Transform>();
 
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public int childCount => kids.Count;
         public Transform GetChild(int i) => kids[i];
         public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
-        public void SetParent(Transform p, bool worldPositionStays = true) {
+        public void SetParent(Transform p, bool worldPositionStays) {
             bool was = gameObject.activeInHierarchy;
             _parent?.kids.Remove(this);
             _parent = p;
@@ -238,10 +230,9 @@ namespace UnityEngine {
     }
 
     public class RectTransform : Transform {
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot;
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { height = 100f };
     }
 
     public class Behaviour : Component {
@@ -249,7 +240,7 @@ namespace UnityEngine {
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
     }
 
-    public sealed class Coroutine {
+    sealed class Coroutine {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
         internal double wakeAt;
@@ -262,15 +253,14 @@ namespace UnityEngine {
             Engine.invokes.Add(new Engine.Call(this, methodName, Time.now + time, repeatRate));
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(c => c.owner == (object)this && c.method == methodName);
 
-        public Coroutine StartCoroutine(IEnumerator routine) {
+        public void StartCoroutine(IEnumerator routine) {
             if (!gameObject.activeInHierarchy) {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-                return null;
+                return;
             }
             var c = new Coroutine { routine = routine, owner = this };
             Engine.routines.Add(c);
             Engine.Step(c);
-            return c;
         }
     }
 }

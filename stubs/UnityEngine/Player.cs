@@ -103,8 +103,8 @@ namespace UnityEngine {
                 if (r.owner.destroyed || !r.owner.go.activeInHierarchy) routines.Remove(r);
                 else if (r.frame < Time.frames && r.wakeAt <= Time.now + eps) Step(r);
             }
-            foreach (Component c in comps) if (c is AudioSource a && a.playing && !a.destroyed) a.Advance();
-            Safe(() => Player.RaiseFrameEnd());
+            foreach (Component c in comps) if (c is AudioSource a && a.isPlaying && !a.destroyed) a.Advance();
+            Safe(() => Player.FrameEnd?.Invoke());
             while (doomed.Count > 0) {
                 Object[] d = doomed.ToArray();
                 doomed.Clear();
@@ -152,8 +152,7 @@ namespace UnityEngine {
 
     public static class Player {
         internal static Action builder;
-        internal static event Action FrameEnd;
-        internal static void RaiseFrameEnd() => FrameEnd?.Invoke();
+        internal static Action FrameEnd;
 
         public static void Load(Action buildScene) {
             Engine.Wipe();

@@ -7,50 +7,34 @@ using System.IO.Compression;
 namespace UnityEngine {
     public struct Color {
         public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color gray => new Color(.5f, .5f, .5f);
-        public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-        public static bool operator !=(Color x, Color y) => !(x == y);
-        public override bool Equals(object o) => o is Color c && c == this;
-        public override int GetHashCode() => (r, g, b, a).GetHashCode();
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct Vector2 {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 operator +(Vector2 p, Vector2 q) => new Vector2(p.x + q.x, p.y + q.y);
-        public static Vector2 operator -(Vector2 p, Vector2 q) => new Vector2(p.x - q.x, p.y - q.y);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-        public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
     public struct Vector3 {
-        public float x, y, z;
-        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
+        public float x, y;
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; }
     }
 
     public struct Rect {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float height;
     }
 
     public struct Bounds {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 size;
     }
 
     public static class Mathf {
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
     }
 
     public static class Random {
@@ -73,7 +57,7 @@ namespace UnityEngine {
     }
 
     public enum KeyCode {
-        None, Backspace, Return, Escape, P, F1, KeypadEnter,
+        Backspace, Return, Escape, P, F1, KeypadEnter,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9
     }
@@ -141,8 +125,7 @@ namespace UnityEngine {
     }
 
     public static class PlayerPrefs {
-        static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        public static void SetInt(string key, int value) => ints[key] = value;
+        public static void SetInt(string key, int value) { }
     }
 
     public class AndroidJavaObject : IDisposable {
@@ -164,9 +147,8 @@ namespace UnityEngine {
     // The box is centred on the object's position (the sum of anchoredPosition up the parents) plus offset.
     public class BoxCollider2D : Collider2D {
         public Vector2 size = new Vector2(1f, 1f);
-        public Vector2 offset;
         internal override bool Contains(Vector2 p) {
-            Vector2 c = offset;
+            Vector2 c = default;
             for (Transform t = transform; t != null; t = t.parent) c += ((RectTransform)t).anchoredPosition;
             return Math.Abs(p.x - c.x) <= size.x / 2 && Math.Abs(p.y - c.y) <= size.y / 2;
         }
@@ -174,9 +156,9 @@ namespace UnityEngine {
 
     public class Sprite : Object {
         public Bounds bounds;
-        public Sprite(string name, float width = 100f, float height = 100f) {
+        public Sprite(string name, float width, float height) {
             _name = name;
-            bounds = new Bounds(new Vector3(0f, 0f, 0f), new Vector3(width / 100f, height / 100f, 0f));
+            bounds.size = new Vector3(width / 100f, height / 100f, 0f);
         }
     }
 
@@ -194,13 +176,12 @@ namespace UnityEngine {
     public class AudioSource : Behaviour {
         [SerializeField] AudioClip m_Clip;
         public float volume = 1f;
-        internal bool playing;
         public float time { get; set; }
         public AudioClip clip { get => m_Clip; set { m_Clip = value; time = 0f; } }
-        public bool isPlaying => playing;
-        public void Play() => playing = m_Clip != null;
-        public void Pause() => playing = false;
-        public void Stop() { playing = false; time = 0f; }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = m_Clip != null;
+        public void Pause() => isPlaying = false;
+        public void Stop() { isPlaying = false; time = 0f; }
 
         internal void Advance() {
             time += Time.deltaTime;

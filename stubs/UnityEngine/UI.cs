@@ -12,7 +12,6 @@ namespace UnityEngine.Events {
     public class UnityEvent : UnityEventBase {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
@@ -20,8 +19,6 @@ namespace UnityEngine.Events {
     public class UnityEvent<T0> : UnityEventBase {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }
@@ -43,14 +40,12 @@ namespace UnityEngine.UI {
         public string text = "";
     }
 
-    public class Selectable : MonoBehaviour {
-        internal bool IsActive() => enabled && gameObject.activeInHierarchy;
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Button : Selectable {
         public UnityEvent onClick = new UnityEvent();
         public virtual void OnPointerClick(PointerEventData eventData) {
-            if (IsActive()) onClick.Invoke();
+            if (enabled && gameObject.activeInHierarchy) onClick.Invoke();
         }
     }
 
@@ -80,12 +75,12 @@ namespace UnityEngine.UI {
     }
 
     public class LayoutElement : MonoBehaviour {
-        public float preferredWidth = -1f;
+        public float preferredWidth;
     }
 
     public class AspectRatioFitter : MonoBehaviour {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { EnvelopeParent }
         public AspectMode aspectMode;
-        public float aspectRatio = 1f;
+        public float aspectRatio;
     }
 }
