@@ -6,19 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // J10-J14: browser, forum, forum login, attachments, e-mail.
-public class BrowserTests : PhoneTest, IDisposable {
+public class BrowserTests : PhoneTest {
     const string B = "Phone/Apps/Browser/", L = B + "ForumLogin/", Home = "http://www.accueil.fr/", Nav = "Phone/NavBar/Home";
-    readonly StringWriter log = new StringWriter();
-    readonly TextWriter stdout = Console.Out;
-
-    public BrowserTests() {
-        Console.SetOut(log);
-    }
-
-    public new void Dispose() {
-        Console.SetOut(stdout);
-        base.Dispose();
-    }
 
     // Taps the i-th shown button of that name, as numbered on the screen.
     static void Tap(string name, int i) {
@@ -31,13 +20,6 @@ public class BrowserTests : PhoneTest, IDisposable {
     static string TextOf(Transform t, string path) => t.Find(path).GetComponent<Text>().text;
 
     static bool Shown(string page) => Player.Find(B + page).activeSelf;
-
-    static void Type(string field, string digits, string button) {
-        Go(L + field);
-        foreach (char c in digits) Player.Key(KeyCode.Alpha0 + (c - '0'));
-        Player.Key(KeyCode.Return);
-        Go(L + button);
-    }
 
     void Forum() {
         WifiManager.Instance.Connected = true;
@@ -119,14 +101,14 @@ public class BrowserTests : PhoneTest, IDisposable {
         Tap("TopicEntry", 3);
         Go(L + "LoginButton");
         Assert.False(Player.Find(L + "LoginMessage").activeSelf);
-        Type("LoginInput", "1", "LoginButton");
+        Type(L + "LoginInput", "1", L + "LoginButton");
         Assert.Equal("Wrong password. 2 tries left", TextOf(L + "LoginMessage"));
-        Type("LoginInput", "2", "LoginButton");
-        Type("LoginInput", "3", "LoginButton");
+        Type(L + "LoginInput", "2", L + "LoginButton");
+        Type(L + "LoginInput", "3", L + "LoginButton");
         Assert.True(Player.Find(L + "SecretQuestion").activeSelf);
-        Type("SecretInput", "1962", "SecretButton");
+        Type(L + "SecretInput", "1962", L + "SecretButton");
         Assert.Equal("Wrong answer", TextOf(L + "SecretMessage"));
-        Type("SecretInput", "1961", "SecretButton");
+        Type(L + "SecretInput", "1961", L + "SecretButton");
         Assert.True(Player.Find(L + "SecretSentMessage").activeSelf);
         Player.Wait(4);
         Restart();
@@ -142,7 +124,7 @@ public class BrowserTests : PhoneTest, IDisposable {
         Assert.Null(Player.Find("Phone/NotificationPopup"));
         Forum();
         Tap("TopicEntry", 3);
-        Type("LoginInput", text.Substring(text.Length - 6), "LoginButton");
+        Type(L + "LoginInput", text.Substring(text.Length - 6), L + "LoginButton");
         Assert.True(Shown("Forum"));
         Tap("TopicEntry", 3);
         Assert.Equal("Moderation: reports", TextOf(B + "ForumTopic/TopicName"));
@@ -190,7 +172,7 @@ public class BrowserTests : PhoneTest, IDisposable {
     public void SavedTriesAndDownloadsSurviveARestart() {
         Forum();
         Tap("TopicEntry", 3);
-        Type("LoginInput", "1", "LoginButton");
+        Type(L + "LoginInput", "1", L + "LoginButton");
         Go(Nav);
         Open("Email");
         Tap("SubjectEntry", 0);
@@ -198,7 +180,7 @@ public class BrowserTests : PhoneTest, IDisposable {
         Restart();
         Forum();
         Tap("TopicEntry", 3);
-        Type("LoginInput", "2", "LoginButton");
+        Type(L + "LoginInput", "2", L + "LoginButton");
         Assert.Equal("Wrong password. 1 try left", TextOf(L + "LoginMessage"));
         Go(Nav);
         Open("Email");

@@ -17,13 +17,6 @@ public class DatingTests : PhoneTest {
         AchievementManager.Instance.OnUnlock += k => unlocked.Add(k);
     }
 
-    static void Type(string popup, string digits) {
-        Assert.True(Player.Click(popup + "/PopupContainer/Input"));
-        foreach (char c in digits) Player.Key(KeyCode.Alpha0 + (c - '0'));
-        Player.Key(KeyCode.Return);
-        Assert.True(Player.Click(popup + "/PopupContainer/Ok"));
-    }
-
     // Taps the numbered object printed last before mark on the screen.
     static void ClickAt(string mark) {
         string s = Player.Screen();
@@ -35,7 +28,8 @@ public class DatingTests : PhoneTest {
 
     void Login(int account, string password = null) {
         Assert.True(Player.Click(Dating + "Account" + account));
-        if (password != null) Type(Dating + "Password" + account, password);
+        string popup = Dating + "Password" + account + "/PopupContainer/";
+        if (password != null) Type(popup + "Input", password, popup + "Ok");
         Player.Wait(1.2f);
     }
 
@@ -60,16 +54,6 @@ public class DatingTests : PhoneTest {
         ClickAt("] Ok");
     }
 
-    static void AssertInOrder(params string[] parts) {
-        string s = Player.Screen();
-        int at = 0;
-        foreach (string p in parts) {
-            int i = s.IndexOf(p, at);
-            Assert.True(i >= 0, "missing in order: " + p);
-            at = i + p.Length;
-        }
-    }
-
     [Fact]
     public void J15_LoginNeedsWifiAndPasswordAndRemembers() {
         Open("Dating");
@@ -82,12 +66,12 @@ public class DatingTests : PhoneTest {
         Player.Click("Phone/NavBar/Home");
         Open("Settings");
         Assert.True(Player.Click("Phone/Apps/Settings/Network"));
-        Type("Phone/Apps/Settings/WifiPassword", "2727");
+        Type("Phone/Apps/Settings/WifiPassword/PopupContainer/Input", "2727", "Phone/Apps/Settings/WifiPassword/PopupContainer/Ok");
         Player.Click("Phone/NavBar/Home");
         Open("Dating");
         Login(0, "1234");
         Assert.Equal("Wrong password", TextOf(Dating + "Password0/PopupContainer/Wrong"));
-        Type(Dating + "Password0", "1408");
+        Type(Dating + "Password0/PopupContainer/Input", "1408", Dating + "Password0/PopupContainer/Ok");
         Player.Wait(1.2f);
         Assert.Equal("DatingProfile", CurrentApp);
         Assert.Contains("heart", unlocked);
@@ -107,7 +91,7 @@ public class DatingTests : PhoneTest {
         Open("Dating");
         Login(1);
         Assert.True(Player.Click(Dating + "Password1/PopupContainer/Remember"));
-        Type(Dating + "Password1", "1712");
+        Type(Dating + "Password1/PopupContainer/Input", "1712", Dating + "Password1/PopupContainer/Ok");
         Player.Wait(1.2f);
         Assert.Contains("heartheart", unlocked);
         Player.Key(KeyCode.Escape);

@@ -20,18 +20,6 @@ public class MessagesTests : PhoneTest {
         return SoundManager.Instance.audioSource.clip.name;
     }
 
-    // Each part appears in the screen after the previous one; quoted texts only once.
-    static void AssertInOrder(params string[] parts) {
-        string s = Player.Screen();
-        int at = 0;
-        foreach (string p in parts) {
-            int i = s.IndexOf(p, at);
-            Assert.True(i >= 0, "missing in order: " + p);
-            Assert.True(!p.StartsWith("\"") || s.IndexOf(p, i + 1) < 0, "twice: " + p);
-            at = i + p.Length;
-        }
-    }
-
     static string[] Letters() {
         return Shown("Phone/Apps/Contacts").Where(t => t.name == "ContactSeparator")
             .Select(t => t.GetComponentInChildren<Text>().text).ToArray();

@@ -5,26 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // J6, J19-J24, J26: settings, restart, erase data, screenshots, achievements, keyboard, mouse-over.
-public class SettingsTests : PhoneTest, IDisposable {
+public class SettingsTests : PhoneTest {
     const string S = "Phone/Apps/Settings/", Pop = S + "WifiPassword/PopupContainer/";
-    readonly StringWriter log = new StringWriter();
-    readonly TextWriter stdout = Console.Out;
-
-    public SettingsTests() {
-        Console.SetOut(log);
-    }
-
-    public new void Dispose() {
-        Console.SetOut(stdout);
-        base.Dispose();
-    }
-
-    void Type(string digits) {
-        Assert.True(Player.Click(Pop + "Input"));
-        foreach (char c in digits) Player.Key(KeyCode.Alpha0 + (c - '0'));
-        Player.Key(KeyCode.Return);
-        Assert.True(Player.Click(Pop + "Ok"));
-    }
 
     static Color Tick(string lang) {
         return Player.Find(S + "Languages/" + lang + "/Tick").GetComponent<Image>().color;
@@ -34,11 +16,11 @@ public class SettingsTests : PhoneTest, IDisposable {
     public void J6_WifiPasswordConnectsAndStaysConnected() {
         Open("Settings");
         Assert.True(Player.Click(S + "Network"));
-        Type("1234");
+        Type(Pop + "Input", "1234", Pop + "Ok");
         Assert.Equal("Wrong password", TextOf(Pop + "Wrong"));
         Assert.Equal("", TextOf(Pop + "Input/Value"));
         Assert.Equal("wifi-off", Player.Find("Phone/StatusBar/Wifi").GetComponent<Image>().sprite.name);
-        Type("2727");
+        Type(Pop + "Input", "2727", Pop + "Ok");
         Assert.False(Player.Find(S + "WifiPassword").activeSelf);
         Assert.Equal("wifi-on", Player.Find("Phone/StatusBar/Wifi").GetComponent<Image>().sprite.name);
         Assert.Equal("Connected", TextOf(S + "Network/Status"));
