@@ -16,7 +16,11 @@ public class EmailApp : AbstractApp {
     private bool started = false;
 
     private void Start() {
-        conversations = CSVImportManager.Instance.ParseEmail();
+        if (ES2.Exists("save?tag=EmailConversations")) {
+            conversations = ES2.LoadList<EmailConversation>("save?tag=EmailConversations");
+        } else {
+            conversations = CSVImportManager.Instance.ParseEmail();
+        }
         foreach (EmailConversation c in conversations) {
             c.SortEmails();
         }
@@ -112,7 +116,7 @@ public class EmailApp : AbstractApp {
         SoundManager.Instance.PlaySFX("attachment");
 
         if (AttachmentManager.Instance.Download(key)) {
-            NotificationManager.Instance.Banner("notif-picture-downloaded", 2.0f, "info");
+            NotificationManager.Instance.Banner("notif-attachment-downloaded", 2.0f, "info");
         }
     }
 
@@ -120,22 +124,14 @@ public class EmailApp : AbstractApp {
         NotificationManager.Instance.RemoveWaitingNotification("NewPasswordReceivedNotification");
 
         EmailConversation conversation = conversations.Find(c => c.subject.getInvariantText() == subject);
-        if (conversation == null) {
-            Debug.LogError("No email conversation: " + subject);
-            return;
-        }
-
         Email waiting = conversation.emails.Find(e => e.folder == "waiting");
-        if (waiting != null) {
-            waiting.folder = "inbox";
-            waiting.dateTime = FakeOS.Instance.GetCurrentDate();
-            LocalizedField text = new LocalizedField();
-            foreach (KeyValuePair<string, string> pair in waiting.text.texts) {
-                text.addText(pair.Key, pair.Value.Replace("{0}", replaceValue));
-            }
-            waiting.text = text;
-            conversation.SortEmails();
+        LocalizedField text = new LocalizedField();
+        foreach (KeyValuePair<string, string> pair in waiting.text.texts) {
+            text.addText(pair.Key, pair.Value.Replace("{0}", replaceValue));
         }
+        conversation.AddEmail(new Email(waiting.contact, "inbox", waiting.subject, text, FakeOS.Instance.GetCurrentDate()));
+        conversation.SortEmails();
+        ES2.Save(conversations, "save?tag=EmailConversations");
 
         ShowConversation(conversation);
     }

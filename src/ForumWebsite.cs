@@ -49,6 +49,9 @@ public class ForumWebsite : AbstractApp
         // import posts
         this.posts = CSVImportManager.Instance.ParseForumPosts();
 
+        // saved login counts before the login page first shows
+        this.loginPage.connected = ES2.Exists("save?tag=ForumLoginConnected") && ES2.Load<bool>("save?tag=ForumLoginConnected");
+
         // update view topics
         this.UpdateDisplay();
 

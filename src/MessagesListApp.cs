@@ -80,5 +80,7 @@ public class MessagesListApp : AbstractApp {
             waitingMessage.dateTime = FakeOS.Instance.GetCurrentDate();
         }
         OpenMessages(senderContact);
+        senderContact.lastMessage = null;
+        contacts.Sort(Contact.SortByLatestDescending);
     }
 }

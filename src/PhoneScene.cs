@@ -27,7 +27,10 @@ public static partial class PhoneScene {
     static Transform root, prefabs, appsRoot;
     static List<FakeOS.App> apps;
 
-    static void Main() {
+    static string[] options = new string[0];
+
+    public static void Main(string[] args) {
+        options = args;
         Player.Run(Build);
     }
 
@@ -102,7 +105,8 @@ public static partial class PhoneScene {
 
         Keyboard();
         RestartManager restart = Comp<RestartManager>("RestartManager", sys);
-        restart.forceLocaleOnRestart = string.Empty;
+        restart.autoRestart = options.Length > 0 && options[0] == "--auto-restart";
+        restart.forceLocaleOnRestart = restart.autoRestart && options.Length > 1 ? options[1] : string.Empty;
         restart.autoRestartSeconds = 300f;
         Comp<ScreenshotHelper>("ScreenshotHelper", sys);
         restartButton.onClick.AddListener(restart.RestartGameNonStatic);

@@ -259,7 +259,7 @@ namespace UnityEngine {
                 if (Numbered(g)) sb.Append('[').Append(numbered.Count).Append("] ");
                 sb.Append(g.name);
                 if (g.GetComponent<Text>() is Text t) sb.Append(" \"").Append(t.text?.Replace("\n", "\\n")).Append('"');
-                if (g.GetComponent<Image>() is Image i && i.sprite != null) sb.Append(" <").Append(i.sprite.name).Append('>');
+                if (g.GetComponent<Image>() is Image i && i.enabled && i.sprite != null) sb.Append(" <").Append(i.sprite.name).Append('>');
                 if (g.GetComponent<Toggle>() is Toggle o) sb.Append(o.isOn ? " (on)" : " (off)");
                 if (g.GetComponent<Slider>() is Slider s) sb.Append(" =").Append(s.value.ToString("0.00", CultureInfo.InvariantCulture));
                 if (g.GetComponent<HorizontalScrollSnap>() is HorizontalScrollSnap h) sb.Append(" page ").Append(h.CurrentPage);

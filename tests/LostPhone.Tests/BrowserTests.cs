@@ -95,6 +95,26 @@ public class BrowserTests : PhoneTest {
         Assert.True(Shown("ForumLogin"));
     }
 
+    // Answers the secret question, opens the e-mail that the popup announces returns to the login page and gives the password of the newest e-mail.
+    string NewPassword() {
+        Type(L + "SecretInput", "1961", L + "SecretButton");
+        Assert.True(Player.Find(L + "SecretSentMessage").activeSelf);
+        Player.Wait(4);
+        AssertInOrder("NotificationPopup", "\"New email: password\"");
+        Tap("Ok", 0);
+        Player.Wait(1.2f);
+        Assert.Equal("Email", CurrentApp);
+        Transform conversation = Player.Find("Phone/Apps/Email/Conversation").transform;
+        Transform newest = conversation.GetChild(conversation.childCount - 1);
+        Assert.Equal("New password", TextOf(newest, "Subject"));
+        string text = TextOf(newest, "Text");
+        Assert.Matches(@"^Your new password: \d{6}$", text);
+        Go(Nav);
+        Open("Browser");
+        Assert.True(Shown("ForumLogin"));
+        return text.Substring(text.Length - 6);
+    }
+
     [Fact]
     public void J12_SecretAnswerMailsANewPasswordThatOpensThePrivateTopic() {
         Forum();
@@ -108,24 +128,14 @@ public class BrowserTests : PhoneTest {
         Assert.True(Player.Find(L + "SecretQuestion").activeSelf);
         Type(L + "SecretInput", "1962", L + "SecretButton");
         Assert.Equal("Wrong answer", TextOf(L + "SecretMessage"));
-        Type(L + "SecretInput", "1961", L + "SecretButton");
-        Assert.True(Player.Find(L + "SecretSentMessage").activeSelf);
-        Player.Wait(4);
-        Restart();
-        Assert.Equal("New email: password", TextOf("Phone/NotificationPopup/PopupContainer/Content"));
-        Go("Phone/NotificationPopup/PopupContainer/Ok");
-        Player.Wait(1.2f);
-        Assert.Equal("Email", CurrentApp);
-        Assert.Equal("New password", TextOf("Phone/Apps/Email/Conversation/EmailEntry/Subject"));
-        string text = TextOf("Phone/Apps/Email/Conversation/EmailEntry/Text");
-        Assert.Matches(@"^Your new password: \d{6}$", text);
-        Restart();
-        Player.Wait(4);
-        Assert.Null(Player.Find("Phone/NotificationPopup"));
-        Forum();
-        Tap("TopicEntry", 3);
-        Type(L + "LoginInput", text.Substring(text.Length - 6), L + "LoginButton");
+        NewPassword();
+        Type(L + "LoginInput", "1", L + "LoginButton");
+        Type(L + "LoginInput", "2", L + "LoginButton");
+        Type(L + "LoginInput", "3", L + "LoginButton");
+        Type(L + "LoginInput", NewPassword(), L + "LoginButton");
         Assert.True(Shown("Forum"));
+        Restart();
+        Forum();
         Tap("TopicEntry", 3);
         Assert.Equal("Moderation: reports", TextOf(B + "ForumTopic/TopicName"));
         Assert.Contains("Achievement vip was unlocked!", log.ToString());
@@ -165,6 +175,11 @@ public class BrowserTests : PhoneTest {
         Open("Music");
         Assert.True(Player.Find("Phone/Apps/Music/Playlist/song11").activeSelf);
         Assert.False(Player.Find("Phone/Apps/Music/Playlist/song12").activeSelf);
+        new LostPhone.EmailOpenIntent("Nouveau mot de passe", "123456").Execute();
+        Restart();
+        Open("Email");
+        Tap("SubjectEntry", 0);
+        Assert.Equal("Your new password: 123456", TextOf(E + "Text"));
     }
 
     // Tries left are saved; an e-mail song is downloaded once, stays after a restart and is played by Next.

@@ -76,6 +76,8 @@ public class MessagesTests : PhoneTest {
         Assert.Equal("MessagesFull", CurrentApp);
         AssertInOrder(before.Concat(new[] { "\"- 22/12/2015 -\"", "\"Do you know why Léa left the club?\"",
             "\"Because of Phil. It's all in the forum's private topic.\"", "Date \"22/12/2015 - 10:00 AM\"" }).ToArray());
+        Player.Key(KeyCode.Escape);
+        AssertInOrder("\"ALICE BOARD GAMES\"", "\"10:00 AM\"", "\"Because of Phil. It's all in the forum's...\"", "\"YANIS FLATMATE\"");
     }
 
     [Fact]

@@ -67,23 +67,24 @@ public class SettingsTests : PhoneTest {
         Assert.False(WifiManager.Instance.Connected);
         Assert.Null(FakeOS.Instance.GetCurrentApp());
 
+        Console.SetIn(new StringReader(string.Empty));
+        PhoneScene.Main(new[] { "--auto-restart", "De" });
         os = FakeOS.Instance;
-        Player.Find("Phone/System/RestartManager").GetComponent<RestartManager>().forceLocaleOnRestart = "De";
         Player.Key(KeyCode.F1);
         Assert.NotSame(os, FakeOS.Instance);
         Assert.Equal("De", LocalizationManager.Instance.CurrentLocale);
         LocalizationManager.Instance.SwitchLanguage("En");
 
         os = FakeOS.Instance;
-        RestartManager r = Player.Find("Phone/System/RestartManager").GetComponent<RestartManager>();
-        r.autoRestart = true;
-        r.autoRestartSeconds = 2f;
-        Player.Wait(1.5f);
+        Player.Wait(299f);
         Assert.True(Player.Click("Phone/NavBar/Home"));
-        Player.Wait(1.5f);
+        Player.Wait(299f);
         Assert.Same(os, FakeOS.Instance);
-        Player.Wait(1f);
+        Player.Wait(2f);
         Assert.NotSame(os, FakeOS.Instance);
+        Assert.Equal("De", LocalizationManager.Instance.CurrentLocale);
+        PhoneScene.Main(new string[0]);
+        LocalizationManager.Instance.SwitchLanguage("En");
     }
 
     [Fact]
