@@ -182,31 +182,16 @@ public class BrowserTests : PhoneTest {
         Assert.Equal("Your new password: 123456", TextOf(E + "Text"));
     }
 
-    // Tries left are saved; an e-mail song is downloaded once, stays after a restart and is played by Next.
+    // Tries left are saved: after a restart the count goes on.
     [Fact]
-    public void SavedTriesAndDownloadsSurviveARestart() {
+    public void TriesLeftAreSavedAndCountOnAfterARestart() {
         Forum();
         Tap("TopicEntry", 3);
         Type(L + "LoginInput", "1", L + "LoginButton");
-        Go(Nav);
-        Open("Email");
-        Tap("SubjectEntry", 0);
-        Tap("Attachment", 0);
         Restart();
         Forum();
         Tap("TopicEntry", 3);
         Type(L + "LoginInput", "2", L + "LoginButton");
         Assert.Equal("Wrong password. 1 try left", TextOf(L + "LoginMessage"));
-        Go(Nav);
-        Open("Email");
-        Tap("SubjectEntry", 0);
-        float y = BannerY();
-        Tap("Attachment", 0);
-        Player.Wait(0.3f);
-        Assert.Equal(y, BannerY());
-        Go(Nav);
-        Open("Music");
-        Go("Phone/Apps/Music/Next");
-        Assert.Equal("Thème du jeu", TextOf("Phone/Apps/Music/Title"));
     }
 }

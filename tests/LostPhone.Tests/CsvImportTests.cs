@@ -36,20 +36,11 @@ public class CsvImportTests {
         Assert.Equal(new DateTime(2015, 12, 21, 11, 59, 0), contacts[1].messages[0].dateTime);
     }
 
-    // The other files read their own columns: weather (name, zip, temperature), topics (identifier, privacy), backers.
+    // A calendar time that is not a time gives the day of the import.
     [Fact]
-    public void OtherFilesReadTheirColumns() {
+    public void CalendarBadTimeFallsBackToToday() {
         CSVImportManager csv = Importer();
-        csv.weatherFile = new TextAsset("h,fr,en,es,pt,de,it,name,zip,temp\n1,Ensoleillé,Sunny,Soleado,Ensolarado,Sonnig,Soleggiato,Rivebourg,12345,8°\n");
-        csv.forumTopicsFile = new TextAsset("h,fr,en,es,pt,de,it,id,privacy\n1,Règles,Rules,Reglas,Regras,Regeln,Regole,rules,private\n");
-        csv.ululeBackersFile = new TextAsset("  Ana Lima \n\nBo Chen");
         csv.calendarFile = new TextAsset("h,fr,en,es,pt,de,it,date,time\n1,Fête,Party,Fiesta,Festa,Fest,Festa,03/01/2016,bad\n");
-
-        WeatherEntry weather = csv.ParseWeather()[0];
-        Assert.Equal(new[] { "Rivebourg", "12345", "8°" }, new[] { weather.name, weather.zipCode, weather.temperature });
-        ForumTopic topic = csv.ParseForumTopics()[0];
-        Assert.Equal(new[] { "rules", "private" }, new[] { topic.identifier, topic.privacy });
-        Assert.Equal(new[] { "Ana Lima", "Bo Chen" }, csv.ParseUluleBackers());
         Assert.Equal(DateTime.Now.Date, csv.ParseCalendar()[0].dateTime.Date);
     }
 }

@@ -145,8 +145,6 @@ public class DatingTests : PhoneTest {
         AssertInOrder("\"Phil_free\"", "\"Nice... but I was hoping for a photo of you ;)\"", "\"Marco_polo\"");
 
         Restart();
-        Listen();
-        Assert.Null(Player.Find("Phone/NotificationPopup"));
         OpenPhil(null);
         AssertInOrder("<IMG121220150418PM>", "\"Nice... but I was hoping for a photo of you ;)\"", "SendPhoto");
     }

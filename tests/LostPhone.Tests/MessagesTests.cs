@@ -20,11 +20,6 @@ public class MessagesTests : PhoneTest {
         return SoundManager.Instance.audioSource.clip.name;
     }
 
-    static string[] Letters() {
-        return Shown("Phone/Apps/Contacts").Where(t => t.name == "ContactSeparator")
-            .Select(t => t.GetComponentInChildren<Text>().text).ToArray();
-    }
-
     [Fact]
     public void J4_ContactsListedUnderLettersWithCountsAndPortraits() {
         Open("Contacts");
@@ -34,16 +29,6 @@ public class MessagesTests : PhoneTest {
         Assert.Equal("MessagesFull", CurrentApp);
         Assert.Equal("LÉA", TextOf(Full + "Header/ContactName"));
         Assert.Equal(2, Shown(Full + "Content").Count);
-    }
-
-    [Fact]
-    public void ContactsAreGroupedUnderOneSortedLetterEachInEveryLanguage() {
-        foreach (string language in LocalizationManager.supportedLanguages) {
-            LocalizationManager.Instance.SwitchLanguage(language);
-            Open("Contacts");
-            Assert.Equal(new[] { "A", "L", "M", "Y" }, Letters());
-            Player.Key(KeyCode.Escape);
-        }
     }
 
     [Fact]

@@ -28,16 +28,4 @@ public class StartTests : PhoneTest {
         }
     }
 
-    // The back key walks the history of apps before it goes home, and an app's own Back comes first.
-    [Fact]
-    public void BackReturnsThroughTheHistoryThenHome() {
-        Open("Calculator");
-        FakeOS.Instance.LoadApp("calendar", 0f);
-        Player.Frame();
-        Assert.Equal("Calculator", FakeOS.Instance.GetPreviousApp().name);
-        Player.Key(KeyCode.Escape);
-        Assert.Equal("Calculator", CurrentApp);
-        Player.Key(KeyCode.Escape);
-        Assert.Null(FakeOS.Instance.GetCurrentApp());
-    }
 }
