@@ -105,10 +105,10 @@ public class CalendarApp : AbstractApp {
             if (child.name != "CalendarPopupDate") GameObject.Destroy(child.gameObject);
         }
 
-        List<CalendarEntry> oldestFirst = new List<CalendarEntry>(entries);
-        oldestFirst.Reverse();
+        entries = new List<CalendarEntry>(entries);
+        entries.Reverse();
 
-        foreach (CalendarEntry entry in oldestFirst) {
+        foreach (CalendarEntry entry in entries) {
             GameObject time = GameObject.Instantiate(detailsTimePrefab);
             time.GetComponentInChildren<Text>().text = entry.dateTime.ToString("hh:mm tt");
             time.transform.SetParent(popupContent, false);

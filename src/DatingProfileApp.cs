@@ -29,7 +29,6 @@ public class DatingProfileApp : AbstractApp {
         foreach (Transform child in youMayLikeContent) {
             GameObject.Destroy(child.gameObject);
         }
-        if (profile.youMayLike == null) return;
 
         foreach (LovbirdsProfile other in profile.youMayLike) {
             GameObject entry = GameObject.Instantiate(youMayLikePrefab);
@@ -46,10 +45,6 @@ public class DatingProfileApp : AbstractApp {
             });
             entry.transform.SetParent(youMayLikeContent, false);
         }
-    }
-
-    public override void OnFocus() {
-        if (currentProfile != null) UpdateProfile(currentProfile);
     }
 
     public void OpenMessagesList() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using DG.Tweening;
@@ -27,7 +26,6 @@ public class FakeOS : MonoBehaviour {
     private string currentApp;
     private Stack<string> history = new Stack<string>();
     private Dictionary<Transform, float> restY = new Dictionary<Transform, float>();
-    private HashSet<Transform> startedApps = new HashSet<Transform>();
     private float sceneStartTime;
     private bool dateLoaded;
     private DateTime baseDate;
@@ -41,8 +39,6 @@ public class FakeOS : MonoBehaviour {
     private void Start() {
         foreach (App app in apps) {
             restY[app.transform] = ((RectTransform)app.transform).anchoredPosition.y;
-            // Apps active in the scene have run their Start by now.
-            if (app.transform.gameObject.activeInHierarchy) startedApps.Add(app.transform);
             app.transform.gameObject.SetActive(false);
         }
 
@@ -51,7 +47,7 @@ public class FakeOS : MonoBehaviour {
 
     private void Update() {
         // The keyboard closes itself on Escape in its own Update, so last frame's state counts too.
-        bool keyboardOpen = FullScreenKeyboard.Instance != null && FullScreenKeyboard.Instance.gameObject.activeSelf;
+        bool keyboardOpen = FullScreenKeyboard.Instance.gameObject.activeSelf;
         if (Input.GetKeyDown(KeyCode.Escape) && !keyboardOpen && !keyboardWasOpen) Back();
         keyboardWasOpen = keyboardOpen;
     }
@@ -64,12 +60,6 @@ public class FakeOS : MonoBehaviour {
     }
 
     public void LoadApp(string name, float transition) {
-        Transform app = FindApp(name);
-        if (app == null) {
-            Debug.LogError("Unknown app: " + name);
-            return;
-        }
-
         if (currentApp != null && currentApp != name) {
             history.Push(currentApp);
             GetCurrentApp().gameObject.SetActive(false);
@@ -85,25 +75,14 @@ public class FakeOS : MonoBehaviour {
         app.gameObject.SetActive(true);
 
         RectTransform rt = (RectTransform)app;
-        float y;
-        if (!restY.TryGetValue(app, out y)) y = rt.anchoredPosition.y;
+        float y = restY[app];
         rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, transition > 0f ? y - rt.rect.height : y);
         if (transition > 0f) rt.DOAnchorPosY(y, transition);
 
-        if (borderFiller != null) borderFiller.SetApp(name);
+        borderFiller.SetApp(name);
 
         AbstractApp script = app.GetComponent<AbstractApp>();
-        if (script == null) return;
-        if (startedApps.Add(app)) {
-            StartCoroutine(FocusAfterStart(script));
-        } else {
-            script.OnFocus();
-        }
-    }
-
-    private IEnumerator FocusAfterStart(AbstractApp app) {
-        yield return null;
-        app.OnFocus();
+        if (script != null) script.OnFocus();
     }
 
     public void Back() {
@@ -126,7 +105,7 @@ public class FakeOS : MonoBehaviour {
         currentApp = null;
         history.Clear();
         home.gameObject.SetActive(true);
-        if (borderFiller != null) borderFiller.SetApp("home");
+        borderFiller.SetApp("home");
     }
 
     public Transform GetCurrentApp() {
@@ -142,10 +121,8 @@ public class FakeOS : MonoBehaviour {
             dateLoaded = true;
             if (ES2.Exists("save?tag=CurrentDate")) {
                 baseDate = ES2.Load<DateTime>("save?tag=CurrentDate");
-            } else if (!string.IsNullOrEmpty(startDate)) {
-                baseDate = DateTime.ParseExact(startDate, "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
             } else {
-                baseDate = DateTime.Now;
+                baseDate = DateTime.ParseExact(startDate, "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
             }
         }
 

@@ -5,7 +5,7 @@ public class InterfaceText : MonoBehaviour {
     public string key;
 
     private void Awake() {
-        if (LocalizationManager.Instance != null) LocalizationManager.Instance.interfaceTextList.Add(this);
+        LocalizationManager.Instance.interfaceTextList.Add(this);
     }
 
     private void Start() {

@@ -5,7 +5,7 @@ public class LocalizationManager : MonoBehaviour {
     public static string[] supportedLanguages = { "Fr", "En", "Es", "Pt", "De", "It" };
 
     // Static so the language and the parsed texts survive a restart.
-    internal static string currentLocale = "En";
+    public static string currentLocale = "En";
     static Dictionary<string, Dictionary<string, string>> interfaceTexts;
 
     private static LocalizationManager _instance;
@@ -17,7 +17,7 @@ public class LocalizationManager : MonoBehaviour {
 
     public RadioGroup languageRadioGroup;
 
-    internal List<InterfaceText> interfaceTextList = new List<InterfaceText>();
+    public List<InterfaceText> interfaceTextList = new List<InterfaceText>();
 
     public string CurrentLocale {
         get {
@@ -30,28 +30,17 @@ public class LocalizationManager : MonoBehaviour {
     }
 
     private void Start() {
-        if (languageRadioGroup != null) {
-            languageRadioGroup.Init(currentLocale);
-            languageRadioGroup.OnRadioSelected += SwitchLanguage;
-        }
+        languageRadioGroup.Init(currentLocale);
+        languageRadioGroup.OnRadioSelected += SwitchLanguage;
     }
 
     public string GetText(string file, string key) {
         if (interfaceTexts == null) interfaceTexts = CSVImportManager.Instance.ParseInterface();
 
-        string text;
-        if (interfaceTexts[currentLocale].TryGetValue(key, out text)) return text;
-
-        Debug.LogError("Missing " + file + " text: " + key);
-        return key;
+        return interfaceTexts[currentLocale][key];
     }
 
     public void SwitchLanguage(string locale) {
-        if (System.Array.IndexOf(supportedLanguages, locale) < 0) {
-            Debug.LogError("Unsupported language: " + locale);
-            return;
-        }
-
         currentLocale = locale;
         interfaceTextList.RemoveAll(t => t == null);
         foreach (InterfaceText text in interfaceTextList) {

@@ -1,5 +1,4 @@
 using LostPhone;
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,14 +17,7 @@ public class LovbirdsConversationBlock : MonoBehaviour {
             if (m.sent != "draft" && (last == null || m.dateTime >= last.dateTime)) last = m;
         }
 
-        if (last == null) {
-            lastMessage.text = string.Empty;
-            date.text = string.Empty;
-            return;
-        }
-
-        string text = last.text.getLocalizedText();
-        lastMessage.text = text.StartsWith("[") ? LocalizationManager.Instance.GetText("interface", "dating-photo-message") : text;
-        date.text = last.dateTime == DateTime.MinValue ? string.Empty : last.dateTime.ToString("dd/MM/yyyy");
+        lastMessage.text = last.text.getLocalizedText();
+        date.text = last.dateTime.ToString("dd/MM/yyyy");
     }
 }

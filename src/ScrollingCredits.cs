@@ -17,10 +17,7 @@ public class ScrollingCredits : MonoBehaviour {
         _instance = this;
     }
 
-    // The panel's AutoScroll (scrollOnStartup) starts scrolling in its Start, when the panel first shows.
     public void Show() {
-        if (panel.activeSelf) return;
-
         foreach (string backer in CSVImportManager.Instance.ParseUluleBackers()) {
             GameObject entry = GameObject.Instantiate(backerPrefab);
             entry.GetComponent<Text>().text = backer;

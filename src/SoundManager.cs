@@ -23,17 +23,11 @@ public class SoundManager : MonoBehaviour {
 
     // duration: how long the music is lowered (0: not at all, negative: the clip's length).
     public void PlaySFX(string name, float duration) {
-        AudioClip clip = Array.Find(clips, c => c != null && c.name == name);
-        if (clip == null) {
-            Debug.LogError("Missing sound effect: " + name);
-            return;
-        }
-
+        AudioClip clip = Array.Find(clips, c => c.name == name);
         audioSource.clip = clip;
-        audioSource.time = 0f;
         audioSource.Play();
 
         if (duration < 0f) duration = clip.length;
-        if (duration > 0f && musicPlayerApp != null) musicPlayerApp.ReduceForSFX(duration);
+        if (duration > 0f) musicPlayerApp.ReduceForSFX(duration);
     }
 }
