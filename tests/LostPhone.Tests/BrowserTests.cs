@@ -95,7 +95,7 @@ public class BrowserTests : PhoneTest {
         Assert.True(Shown("ForumLogin"));
     }
 
-    // Answers the secret question, opens the e-mail that the popup announces returns to the login page and gives the password of the newest e-mail.
+    // Answers the secret question, opens the e-mail that the popup announces, returns to the login page and gives the password of the newest e-mail.
     string NewPassword() {
         Type(L + "SecretInput", "1961", L + "SecretButton");
         Assert.True(Player.Find(L + "SecretSentMessage").activeSelf);

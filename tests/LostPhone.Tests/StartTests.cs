@@ -27,5 +27,4 @@ public class StartTests : PhoneTest {
             Assert.True(Player.Find("Phone/Home").activeSelf);
         }
     }
-
 }
