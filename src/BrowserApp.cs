@@ -139,7 +139,7 @@ public class BrowserApp : AbstractApp
                 Website lastWebsite = history.Peek();
 
                 Back();
-                OpenWebsite(lastWebsite.name, lastWebsite.url);
+                OpenWebsite(lastWebsite.name, lastWebsite.url.Substring(existingPages[lastWebsite.name].url.Length));
             }
             else
             {
@@ -148,7 +148,8 @@ public class BrowserApp : AbstractApp
         }
         else
         {
-            existingPages[currentWebsite].transform.GetComponent<AbstractApp>().OnFocus();
+            AbstractApp appScript = existingPages[currentWebsite].transform.GetComponent<AbstractApp>();
+            if (appScript != null) appScript.OnFocus();
         }
 	}
 }

@@ -24,6 +24,7 @@ public class Calculator : AbstractApp {
     private CalculatorOperator currentOperator;
     private string operand1 = "0";
     private string operand2 = string.Empty;
+    private bool computed = false;
 
     private void Start() {
         
@@ -47,12 +48,13 @@ public class Calculator : AbstractApp {
         SoundManager.Instance.PlaySFX("pop", 0f);
 
         if (currentOperator == CalculatorOperator.NONE) {
-            if (operand1 == "0") operand1 = string.Empty;
+            if (operand1 == "0" || computed) operand1 = string.Empty;
             operand1 += number;
         } else {
             if (operand2 == "0") operand2 = string.Empty;
             operand2 += number;
         }
+        computed = false;
 
         UpdateDisplay();
     }
@@ -82,6 +84,7 @@ public class Calculator : AbstractApp {
             SoundManager.Instance.PlaySFX("pop", 0f);
 
             Compute();
+            computed = true;
         } else if (operand1 == password) {
             SoundManager.Instance.PlaySFX("calculatorUnlock", 0f);
 

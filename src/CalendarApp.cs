@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using LostPhone;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -69,7 +70,7 @@ public class CalendarApp : AbstractApp {
                 if (startIndex >= 0 && dayNb <= DateTime.DaysInMonth(currentYear, currentMonth)) {
                     day.Find("Day").GetComponent<Text>().text = dayNb.ToString();
                     day.Find("Letter").GetComponent<Text>().text = LocalizationManager.Instance.GetText("interface", "day-" + dayIndex.ToString()).Substring(0, 1);
-                    List<CalendarEntry> entriesOnThisDay = entries.FindAll(e => e.dateTime.ToString("d/M/yyyy") == dayNb + "/" + currentMonth + "/" + currentYear);
+                    List<CalendarEntry> entriesOnThisDay = entries.FindAll(e => e.dateTime.ToString("d/M/yyyy", CultureInfo.InvariantCulture) == dayNb + "/" + currentMonth + "/" + currentYear);
 
                     if (entriesOnThisDay.Count > 0) {
                         day.Find("Highlight").gameObject.SetActive(true);

@@ -152,8 +152,8 @@ public class ForumWebsite : AbstractApp
     /// <param name="topic">Topic.</param>
     private void OpenTopic(ForumTopic topic)
     {
-        // topic not read yet
-        if (!topic.read)
+        // topic not read yet and not behind the login page
+        if (!topic.read && (topic.privacy != "private" || this.loginPage.connected))
         {
             // mark read
             topic.read = true;

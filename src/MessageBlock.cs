@@ -62,6 +62,7 @@ public class MessageBlock : MonoBehaviour {
                 sender.transform.gameObject.SetActive(false);
                 transform.GetComponent<RectTransform>().pivot = new Vector2(1f, .5f);
                 sendDraftButton.SetActive(true);
+                sendDraftButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 sendDraftButton.GetComponent<Button>().onClick.AddListener(() => {SendDraft();});
                 break;
             default:

@@ -74,7 +74,7 @@ public class MessagesListApp : AbstractApp {
 
     public void OpenMessagesFromNotification(string contact) {
         Contact senderContact = contacts.Find(c => c.sanitizedName == contact);
-        if (contact == "alicejeuxdesociete") {
+        if (contact == "alicejeuxdesociete" && senderContact.messages.Exists(m => m.sent == "waiting")) {
             Message waitingMessage = senderContact.messages.Find(m => m.sent == "waiting");
             waitingMessage.sent = "received";
             waitingMessage.dateTime = FakeOS.Instance.GetCurrentDate();

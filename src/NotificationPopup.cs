@@ -19,6 +19,7 @@ public class NotificationPopup : MonoBehaviour {
 		content.RefreshText();
 		intent.PlaySFX();
 		
+		validButton.onClick.RemoveAllListeners();
 		validButton.onClick.AddListener(() => {
 			intent.Execute();
 			SoundManager.Instance.PlaySFX("popupValid");

@@ -85,9 +85,8 @@ public class fgCSVReader
 
 				if (content_index == content_length) {
 					/*** END VALUE AND LINE (AT END OF CONTENT) ***/
-					cur_line.Add(val_sb.ToString());
-
-					line_reader(cur_line_index++, cur_line);
+					in_quotes = false;
+					goto case '\n';
 				}
 				break;
 			}

@@ -31,7 +31,7 @@ namespace LostPhone {
         public Message GetLastMessage() {
             if (lastMessage == null) {
                 int i = messages.Count - 1;
-                while (messages[i].sent == "draft" || messages[i].sent == "waiting") { i--; }
+                while (i > 0 && (messages[i].sent == "draft" || messages[i].sent == "waiting")) { i--; }
                 lastMessage = messages[i];
             }
             return lastMessage;

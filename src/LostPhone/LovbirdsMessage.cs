@@ -17,10 +17,10 @@ namespace LostPhone {
         }
 
         public static int SortByDateAscending(LovbirdsMessage m1, LovbirdsMessage m2) {
-            if (m1.sent == "draft") {
+            if (m1.sent == "draft" && m2.sent != "draft") {
                 return 1;
             }
-            else if (m2.sent == "draft") {
+            else if (m2.sent == "draft" && m1.sent != "draft") {
                 return -1;
             }
             return m1.dateTime.CompareTo(m2.dateTime);

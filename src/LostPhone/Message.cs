@@ -15,10 +15,10 @@ namespace LostPhone {
         }
 
         public static int SortByDateAscending(Message m1, Message m2) {
-            if (m1.sent == "draft") {
+            if (m1.sent == "draft" && m2.sent != "draft") {
                 return 1;
             }
-            else if (m2.sent == "draft") {
+            else if (m2.sent == "draft" && m1.sent != "draft") {
                 return -1;
             }
             return m1.dateTime.CompareTo(m2.dateTime);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -61,6 +62,13 @@ public class AppsTests : PhoneTest {
         Player.Key(KeyCode.Escape);
         Assert.False(Player.Find(Cal + "Details").activeSelf);
         Assert.Equal("Calendar", CurrentApp);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Restart();
+        Open("Calendar");
+        Assert.True(Player.Find(jan + "6/Highlight").activeSelf);
+        Assert.True(Player.Click(dec + "24"));
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]

@@ -89,10 +89,13 @@ public class BrowserTests : PhoneTest {
         Restart();
         Open("Browser");
         Go(B + "Home/ForumLink");
+        Tap("TopicEntry", 3);
+        Assert.True(Shown("ForumLogin"));
         Assert.DoesNotContain("avidreading", log.ToString());
+        Player.Find(B + "Forum").GetComponent<ForumWebsite>().loginPage.connected = true;
+        Go(B + "Back");
         Tap("TopicEntry", 3);
         Assert.Contains("Achievement avidreading was unlocked!", log.ToString());
-        Assert.True(Shown("ForumLogin"));
     }
 
     // Answers the secret question, opens the e-mail that the popup announces, returns to the login page and gives the password of the newest e-mail.
