@@ -100,7 +100,7 @@ public class CSVImportManager : MonoBehaviour
         contactName.addText("Pt", line[8]);
         contactName.addText("De", line[10]);
         contactName.addText("It", line[12]);
-        string sender = line[1].ToLower();
+        string sent = line[1].ToLower();
         LocalizedField text = new LocalizedField();
         text.addText("Fr", line[3]);
         text.addText("En", line[5]);
@@ -116,7 +116,7 @@ public class CSVImportManager : MonoBehaviour
             c = new Contact(contactName.getInvariantText(), contactName);
             contactsData.Add(c);
         }
-        c.AddMessage(new Message(contactName, sender, text, timeSent));
+        c.AddMessage(new Message(contactName, sent, text, timeSent));
     }
 
     public List<CalendarEntry> ParseCalendar()
@@ -150,18 +150,18 @@ public class CSVImportManager : MonoBehaviour
     {
         if (line_index == 0) return;
 
-        string icon = line[7];
-        string temperature = line[8];
-        string city = line[9];
+        string name = line[7];
+        string zipCode = line[8];
+        string temperature = line[9];
 
-        LocalizedField dayText = new LocalizedField();
-        dayText.addText("Fr", line[1]);
-        dayText.addText("En", line[2]);
-        dayText.addText("Es", line[3]);
-        dayText.addText("Pt", line[4]);
-        dayText.addText("De", line[5]);
-        dayText.addText("It", line[6]);
-        weatherData.Add(new WeatherEntry(icon, temperature, city, dayText));
+        LocalizedField weather = new LocalizedField();
+        weather.addText("Fr", line[1]);
+        weather.addText("En", line[2]);
+        weather.addText("Es", line[3]);
+        weather.addText("Pt", line[4]);
+        weather.addText("De", line[5]);
+        weather.addText("It", line[6]);
+        weatherData.Add(new WeatherEntry(name, zipCode, temperature, weather));
     }
 
     public List<LostPhone.GalleryEntry> ParseGallery()
@@ -191,15 +191,15 @@ public class CSVImportManager : MonoBehaviour
     {
         if (line_index == 0) return;
 
-        string identifier = line[1];
-        string profileImageIdentifier = line[2];
-        LocalizedField name = new LocalizedField();
-        name.addText("Fr", line[3]);
-        name.addText("En", line[5]);
-        name.addText("Es", line[7]);
-        name.addText("Pt", line[9]);
-        name.addText("De", line[11]);
-        name.addText("It", line[13]);
+        string name = line[1];
+        string age = line[2];
+        LocalizedField gender = new LocalizedField();
+        gender.addText("Fr", line[3]);
+        gender.addText("En", line[5]);
+        gender.addText("Es", line[7]);
+        gender.addText("Pt", line[9]);
+        gender.addText("De", line[11]);
+        gender.addText("It", line[13]);
         LocalizedField description = new LocalizedField();
         description.addText("Fr", line[4]);
         description.addText("En", line[6]);
@@ -208,7 +208,7 @@ public class CSVImportManager : MonoBehaviour
         description.addText("De", line[12]);
         description.addText("It", line[14]);
 
-        LovbirdsProfile profile = new LovbirdsProfile(identifier, profileImageIdentifier, name, description);
+        LovbirdsProfile profile = new LovbirdsProfile(name, age, gender, description);
         profile.contacts = ParseLovbirdsMessages(line_index - 1);
         lovbirdsProfilesData.Add(profile);
     }
@@ -232,7 +232,7 @@ public class CSVImportManager : MonoBehaviour
         if (line[1] == string.Empty) return;
 
 		string contact = line[1];
-		string sender = line[2];
+		string sent = line[2];
         LocalizedField text = new LocalizedField();
         text.addText("Fr", line[3]);
         text.addText("En", line[4]);
@@ -248,7 +248,7 @@ public class CSVImportManager : MonoBehaviour
             c = new LovbirdsContact(contact);
             lovbirdsContactsDataBuffer.Add(c);
         }
-        c.AddLovbirdsMessage(new LovbirdsMessage(c.name, sender, text, timeSent));
+        c.AddLovbirdsMessage(new LovbirdsMessage(c.name, sent, text, timeSent));
     }
 
     public List<DiaryEntry> ParseDiary()
@@ -262,7 +262,7 @@ public class CSVImportManager : MonoBehaviour
         if (line_index == 0) return;
         if (line[1] == string.Empty) return;
         DateTime entryDate = dateStringToDateTime(line[7]);
-        string identifier = line[8];
+        string mood = line[8];
 
         LocalizedField entryText = new LocalizedField();
         entryText.addText("Fr", line[1]);
@@ -271,7 +271,7 @@ public class CSVImportManager : MonoBehaviour
         entryText.addText("Pt", line[4]);
         entryText.addText("De", line[5]);
         entryText.addText("It", line[6]);
-        diaryData.Add(new DiaryEntry(entryDate, identifier, entryText));
+        diaryData.Add(new DiaryEntry(entryDate, mood, entryText));
     }
 
 
@@ -315,7 +315,7 @@ public class CSVImportManager : MonoBehaviour
         contactName.addText("Pt", line[11]);
         contactName.addText("De", line[14]);
         contactName.addText("It", line[17]);
-        string sender = line[1].ToLower();
+        string folder = line[1].ToLower();
         LocalizedField subject = new LocalizedField();
         subject.addText("Fr", line[3]);
         subject.addText("En", line[6]);
@@ -338,7 +338,7 @@ public class CSVImportManager : MonoBehaviour
             e = new EmailConversation(subject);
             emailData.Add(e);
         }
-        e.AddEmail(new Email(contactName, sender, subject, text, timeSent));
+        e.AddEmail(new Email(contactName, folder, subject, text, timeSent));
     }
 
     public List<ForumTopic> ParseForumTopics()
@@ -351,8 +351,8 @@ public class CSVImportManager : MonoBehaviour
     {
         if (line_index == 0) return;
         if (line[1] == string.Empty) return;
-        string topicImage = line[7];
-        string identifier = line[8];
+        string identifier = line[7];
+        string privacy = line[8];
         LocalizedField title = new LocalizedField();
         title.addText("Fr", line[1]);
         title.addText("En", line[2]);
@@ -360,7 +360,7 @@ public class CSVImportManager : MonoBehaviour
         title.addText("Pt", line[4]);
         title.addText("De", line[5]);
         title.addText("It", line[6]);
-        ForumTopic topic = new ForumTopic(topicImage, identifier, title);
+        ForumTopic topic = new ForumTopic(identifier, privacy, title);
         forumTopicsData.Add(topic);
     }
 
@@ -374,7 +374,7 @@ public class CSVImportManager : MonoBehaviour
     {
         if (line_index == 0) return;
         if (line[1] == string.Empty) return;
-        string identifier = line[10];
+        string topic = line[10];
         string username = line[1];
         LocalizedField text = new LocalizedField();
         text.addText("Fr", line[2]);
@@ -385,7 +385,7 @@ public class CSVImportManager : MonoBehaviour
         text.addText("It", line[7]);
         DateTime timeSent = (line[8] != string.Empty && line[9] != string.Empty) ? fieldsToDateTime(line[8], line[9]) : DateTime.MinValue;
 
-        ForumPost post = new ForumPost(identifier, username, text, timeSent);
+        ForumPost post = new ForumPost(topic, username, text, timeSent);
         forumPostsData.Add(post);
     }
 
