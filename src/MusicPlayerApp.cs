@@ -84,9 +84,9 @@ public class MusicPlayerApp : AbstractApp {
 			entryScript.Show(song);
 			// Copied on each pass so each click handler keeps its own index instead of the final
 			// value of ind.
-			int q = ind;
+			int songIndex = ind;
 			entryScript.GetComponent<Button>().onClick.AddListener(() => {
-				ManualSetTrack(q);
+				ManualSetTrack(songIndex);
 			});
 			ind++;
 			playlistEntries.Add(entryScript);
