@@ -26,7 +26,7 @@ public class BatteryLevel : MonoBehaviour
 											return 50.0f;
 										}
 										
-										return ((float)level / (float)scale) * 100.0f;
+										return ((float)level / scale) * 100.0f;
 									}
 								}
 							}

@@ -34,8 +34,7 @@ public class BrowserApp : AbstractApp
         existingPages = new Dictionary<string, Website>();
         foreach (Website website in hardcodedWebsiteList)
         {
-            Website temp = website;
-            existingPages.Add(temp.name, temp);
+            existingPages.Add(website.name, website);
         }
 
         history = new Stack<Website>();

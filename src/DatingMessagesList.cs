@@ -31,11 +31,10 @@ public class DatingMessagesList : AbstractApp {
             GameObject conversationBlock = GameObject.Instantiate(conversationBlockPrefab);
             conversationBlock.GetComponent<LovbirdsConversationBlock>().Show(contact);
 
-            LovbirdsContact c = contact;
             conversationBlock.GetComponentInChildren<Button>().onClick.AddListener(() => {
                 SoundManager.Instance.PlaySFX("pop", 0f);
 
-                OpenMessages(c, false);
+                OpenMessages(contact, false);
             });
 
             conversationBlock.transform.SetParent(appContent, false);

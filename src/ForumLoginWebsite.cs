@@ -151,7 +151,6 @@ public class ForumLoginWebsite : AbstractApp
 
         // local variables
         objects = new List<GameObject>();
-        objects = new List<GameObject>();
 
         // local variables
         objects.AddRange(this.secretObjects);

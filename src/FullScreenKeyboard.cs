@@ -126,7 +126,7 @@ public class FullScreenKeyboard : MonoBehaviour
             if (Input.GetKeyDown(keyCodes[i]))
             {
                 // local variables (with kepboard alternating)
-                int index = Mathf.FloorToInt(i / (float)2);
+                int index = i / 2;
 
                 // press number
                 this.PressNumber(index.ToString());

@@ -59,7 +59,7 @@ public class GameObjectPool
         if (this.available.Count == 0)
         {
             // lazy instantiate
-            instance = GameObject.Instantiate(prefab) as GameObject;
+            instance = GameObject.Instantiate(prefab);
 
             // counter
             this.all.Add(instance);

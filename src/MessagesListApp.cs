@@ -21,8 +21,7 @@ public class MessagesListApp : AbstractApp {
         }
         contacts.Sort(Contact.SortByLatestDescending);
         foreach (Sprite portrait in portraits) {
-            Sprite p = portrait;
-            contacts.Find(e => e.sanitizedName == portrait.name).portrait = p;
+            contacts.Find(e => e.sanitizedName == portrait.name).portrait = portrait;
         }
         
         // Pool spawn

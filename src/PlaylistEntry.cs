@@ -21,7 +21,6 @@ public class PlaylistEntry : MonoBehaviour {
 		coverImage.sprite = e.cover;
 		artistText.text = e.artist;
 		titleText.text = e.title;
-		float length = e.audioClip.length;
 
 		background.color = defaultColor;
 	}
