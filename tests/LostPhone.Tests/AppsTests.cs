@@ -15,7 +15,7 @@ public class AppsTests : PhoneTest {
     }
 
     [Fact]
-    public void J2_CalculatorComputesAndTheSecretCodeOpensTheFolder() {
+    public void CalculatorComputesAndTheSecretCodeOpensTheFolder() {
         Open("Calculator");
         Keys("12+30=");
         Assert.Equal("42", TextOf(Calc + "Display"));
@@ -41,7 +41,7 @@ public class AppsTests : PhoneTest {
     }
 
     [Fact]
-    public void J3_CalendarShowsTheMonthsAndTheDetailsOfADay() {
+    public void CalendarShowsTheMonthsAndTheDetailsOfADay() {
         Open("Calendar");
         string dec = Cal + "Content/Month2015/CalendarEntry", jan = Cal + "Content/Month2016/CalendarEntry";
         Assert.Equal("1", TextOf(dec + "1/Day"));
@@ -72,7 +72,7 @@ public class AppsTests : PhoneTest {
     }
 
     [Fact]
-    public void J7_WeatherShowsTheCitiesOfflineAndOnline() {
+    public void WeatherShowsTheCitiesOfflineAndOnline() {
         string w = "Phone/Apps/Weather/", other = w + "OtherCities/WeatherEntry/";
         Open("Weather");
         Assert.Equal("Rivebourg", TextOf(w + "Main/Name"));
@@ -118,7 +118,7 @@ public class AppsTests : PhoneTest {
     }
 
     [Fact]
-    public void J8_GalleryGroupsAndSwipesShownPictures() {
+    public void GalleryGroupsAndSwipesShownPictures() {
         string g = "Phone/Apps/Gallery/Content", p = "Phone/Apps/GalleryPicture";
         AttachmentManager.Instance.Download("IMG081220150615PM.jpg");
         Player.Frame();
@@ -148,7 +148,7 @@ public class AppsTests : PhoneTest {
     static AudioSource Audio { get { return Player.Find("Phone/Apps/Music").GetComponent<AudioSource>(); } }
 
     [Fact]
-    public void J9_MusicPlaysThePlaylist() {
+    public void MusicPlaysThePlaylist() {
         Open("Music");
         Assert.Equal("Hiver", Title);
         Assert.True(Audio.isPlaying);

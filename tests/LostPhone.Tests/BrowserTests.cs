@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J10-J14: browser, forum, forum login, attachments, e-mail.
+// Browser, forum, forum login, attachments, e-mail.
 public class BrowserTests : PhoneTest {
     const string B = "Phone/Apps/Browser/", L = B + "ForumLogin/", Home = "http://www.accueil.fr/", Nav = "Phone/NavBar/Home";
 
@@ -30,7 +30,7 @@ public class BrowserTests : PhoneTest {
     static float BannerY() => ((RectTransform)Player.Find("Phone/Banner").transform).anchoredPosition.y;
 
     [Fact]
-    public void J10_BrowserGoesOnlineAndWalksItsHistory() {
+    public void BrowserGoesOnlineAndWalksItsHistory() {
         Open("Browser");
         Assert.True(Shown("Offline"));
         Assert.False(Shown("Home"));
@@ -61,7 +61,7 @@ public class BrowserTests : PhoneTest {
     }
 
     [Fact]
-    public void J11_ForumShowsTopicsAndPostsAndLogsReadingThemAll() {
+    public void ForumShowsTopicsAndPostsAndLogsReadingThemAll() {
         Forum();
         ForumWebsite forum = Player.Find(B + "Forum").GetComponent<ForumWebsite>();
         Transform topics = Player.Find(B + "Forum/Topics").transform;
@@ -119,7 +119,7 @@ public class BrowserTests : PhoneTest {
     }
 
     [Fact]
-    public void J12_SecretAnswerMailsANewPasswordThatOpensThePrivateTopic() {
+    public void SecretAnswerMailsANewPasswordThatOpensThePrivateTopic() {
         Forum();
         Tap("TopicEntry", 3);
         Go(L + "LoginButton");
@@ -145,7 +145,7 @@ public class BrowserTests : PhoneTest {
     }
 
     [Fact]
-    public void J13_ForumPictureDownloadsOnceToTheGallery() {
+    public void ForumPictureDownloadsOnceToTheGallery() {
         Forum();
         Tap("TopicEntry", 1);
         Tap("Attachment", 0);
@@ -161,7 +161,7 @@ public class BrowserTests : PhoneTest {
     }
 
     [Fact]
-    public void J14_EmailListsNewestFirstAndItsSongDownloadsToThePlaylist() {
+    public void EmailListsNewestFirstAndItsSongDownloadsToThePlaylist() {
         Open("Email");
         Assert.Matches(@"Subject ""Music for the game""[^$]*Subject ""About Phil""[^$]*Subject ""Welcome to HeartBeep""", Player.Screen());
         Assert.DoesNotContain("New password", Player.Screen());

@@ -9,7 +9,7 @@ public class CsvImportTests {
         return new GameObject("CSVImportManager").AddComponent<CSVImportManager>();
     }
 
-    // J25: quoted fields (commas, "" escapes, line breaks), AM/PM times and an empty time in the messages file.
+    // Quoted fields (commas, "" escapes, line breaks), AM/PM times and an empty time in the messages file.
     [Fact]
     public void MessagesKeepQuotedFieldsAndReadTwelveHourTimes() {
         CSVImportManager csv = Importer();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J15 dating login, J16 profiles, J17 messages and Phil's photos.
+// Dating login, profiles, messages and Phil's photos.
 public class DatingTests : PhoneTest {
     const string Dating = "Phone/Apps/Dating/";
     readonly List<string> unlocked = new List<string>();
@@ -55,7 +55,7 @@ public class DatingTests : PhoneTest {
     }
 
     [Fact]
-    public void J15_LoginNeedsWifiAndPasswordAndRemembers() {
+    public void LoginNeedsWifiAndPasswordAndRemembers() {
         Open("Dating");
         AssertInOrder("\"Sam-thing\"", "\"Sam-thing-else\"");
         Login(0);
@@ -106,7 +106,7 @@ public class DatingTests : PhoneTest {
     }
 
     [Fact]
-    public void J16_ProfileYouMayLikeAndOtherProfile() {
+    public void ProfileYouMayLikeAndOtherProfile() {
         WifiManager.Instance.Connected = true;
         LocalizationManager.Instance.SwitchLanguage("Fr");
         Open("Dating");
@@ -129,7 +129,7 @@ public class DatingTests : PhoneTest {
     }
 
     [Fact]
-    public void J17_PhilAnswersThePhotoAndTheConversationIsSaved() {
+    public void PhilAnswersThePhotoAndTheConversationIsSaved() {
         OpenPhil();
         AssertInOrder("\"Hey you. New here?\"", "\"Yes, since yesterday.\"", "<IMG161220150922PM>",
             "\"That's me. Your turn: a photo!\"", "SendPhoto");

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J4 contacts, J5 messages, J18 notifications.
+// Contacts, messages and notifications.
 public class MessagesTests : PhoneTest {
     const string Full = "Phone/Apps/MessagesFull/";
 
@@ -21,7 +21,7 @@ public class MessagesTests : PhoneTest {
     }
 
     [Fact]
-    public void J4_ContactsListedUnderLettersWithCountsAndPortraits() {
+    public void ContactsListedUnderLettersWithCountsAndPortraits() {
         Open("Contacts");
         AssertInOrder("Letter \"A\"", "<alicejeuxdesociete>", "\"Alice board games (5)\"", "Letter \"L\"", "\"Léa (2)\"",
             "Letter \"M\"", "\"Mum (2)\"", "Letter \"Y\"", "\"Yanis flatmate (3)\"");
@@ -32,7 +32,7 @@ public class MessagesTests : PhoneTest {
     }
 
     [Fact]
-    public void J5_MessagesListConversationAndAliceAnswer() {
+    public void MessagesListConversationAndAliceAnswer() {
         Open("MessagesList");
         AssertInOrder("\"YANIS FLATMATE\"", "\"19/12/2015\"", "\"Rocky! 80 kilos of kindness.\"", "\"ALICE BOARD GAMES\"",
             "\"MUM\"", "<icon-answer>", "\"LÉA\"", "\"I'll make a fake profile to trap him. Co...\"", "<icon-answer>");
@@ -66,7 +66,7 @@ public class MessagesTests : PhoneTest {
     }
 
     [Fact]
-    public void J18_BannerColoursAndSavedNotificationFiresAgainUntilOpened() {
+    public void BannerColoursAndSavedNotificationFiresAgainUntilOpened() {
         RectTransform banner = (RectTransform)Player.Find("Phone/Banner").transform;
         NotificationManager.Instance.Banner("insufficient-credit", 1f, "other");
         Assert.Equal(NotificationManager.Instance.infoText, Player.Find("Phone/Banner/Text").GetComponent<Text>().color);

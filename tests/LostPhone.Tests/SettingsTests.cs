@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J6, J19-J24, J26: settings, restart, erase data, screenshots, achievements, keyboard, mouse-over.
+// Settings, restart, erase data, screenshots, achievements, keyboard, mouse-over.
 public class SettingsTests : PhoneTest {
     const string S = "Phone/Apps/Settings/", Pop = S + "WifiPassword/PopupContainer/";
 
@@ -13,7 +13,7 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J6_WifiPasswordConnectsAndStaysConnected() {
+    public void WifiPasswordConnectsAndStaysConnected() {
         Open("Settings");
         Assert.True(Player.Click(S + "Network"));
         Type(Pop + "Input", "1234", Pop + "Ok");
@@ -39,7 +39,7 @@ public class SettingsTests : PhoneTest {
 
     // Every language has every interface text on screen (a missing one is an error line) and ticks its radio.
     [Fact]
-    public void J19_LanguageChangesTheTextsAndTicksItsRadio() {
+    public void LanguageChangesTheTextsAndTicksItsRadio() {
         Open("Settings");
         RadioGroup group = Player.Find(S + "Languages").GetComponent<RadioGroup>();
         foreach (string lang in LocalizationManager.supportedLanguages) {
@@ -58,7 +58,7 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J20_RestartButtonF1AndIdleRebuildFromScratch() {
+    public void RestartButtonF1AndIdleRebuildFromScratch() {
         WifiManager.Instance.Connected = true;
         FakeOS os = FakeOS.Instance;
         Open("Settings");
@@ -88,7 +88,7 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J21_EraseDataConfirmsThenResetsOrShowsTheCredits() {
+    public void EraseDataConfirmsThenResetsOrShowsTheCredits() {
         WifiManager.Instance.Connected = true;
         Open("Settings");
         Assert.True(Player.Click(S + "Erase"));
@@ -114,7 +114,7 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J22_ScreenshotWritesAPngOfTheChosenSize() {
+    public void ScreenshotWritesAPngOfTheChosenSize() {
         string cwd = Directory.GetCurrentDirectory();
         try {
             Directory.SetCurrentDirectory(saveFolder);
@@ -132,13 +132,13 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J23_AchievementsArePrinted() {
+    public void AchievementsArePrinted() {
         AchievementManager.Instance.Unlock("freewifi");
         Assert.Equal("Achievement freewifi was unlocked!", log.ToString().Trim());
     }
 
     [Fact]
-    public void J24_KeyboardTypesWithinMaxLengthAndFillsTheField() {
+    public void KeyboardTypesWithinMaxLengthAndFillsTheField() {
         Open("Settings");
         Assert.True(Player.Click(S + "Network"));
         Assert.True(Player.Click(Pop + "Input"));
@@ -162,7 +162,7 @@ public class SettingsTests : PhoneTest {
     }
 
     [Fact]
-    public void J26_MouseOverFollowsTheCollider() {
+    public void MouseOverFollowsTheCollider() {
         GameObject g = new GameObject("Hover");
         ((RectTransform)g.transform).anchoredPosition = new Vector2(200f, 300f);
         g.AddComponent<BoxCollider2D>().size = new Vector2(100f, 50f);

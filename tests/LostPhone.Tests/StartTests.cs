@@ -3,9 +3,9 @@ using UnityEngine.UI;
 using Xunit;
 
 public class StartTests : PhoneTest {
-    // J1: the home screen, the status bar, and every app opened from its icon with its border colour, then back home.
+    // The home screen, the status bar, and every app opened from its icon with its border colour, then back home.
     [Fact]
-    public void J1_EveryAppOpensFromItsIconAndTheBackKeyReturnsHome() {
+    public void EveryAppOpensFromItsIconAndTheBackKeyReturnsHome() {
         Assert.Equal("22/12/2015", TextOf("Phone/StatusBar/Clock/Date"));
         Assert.Equal("10:00 AM", TextOf("Phone/StatusBar/Clock/Time"));
         Assert.Equal("wifi-off", Player.Find("Phone/StatusBar/Wifi").GetComponent<Image>().sprite.name);
