@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 1): objects, components, hierarchy, lifecycle, Instantiate/Destroy.
+// Stand-in for the Unity engine: objects, components, hierarchy, lifecycle, Instantiate/Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 4): the player loop, driven from a terminal or by tests.
+// Stand-in for the Unity engine: the player loop, driven from a terminal or by tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 2): value types, assets, audio, input, time, application and attributes.
+// Stand-in for the Unity engine: value types, assets, audio, input, time, application and attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;

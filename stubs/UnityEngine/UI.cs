@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 3): UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI.
+// Stand-in for the Unity engine: UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
